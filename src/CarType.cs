@@ -1,0 +1,8 @@
+public enum CarType
+{
+	UAZ,
+	KRAZ,
+	TimberHarvester,
+	LoggingTruck,
+	TowTruck
+}

@@ -1,0 +1,5 @@
+public enum GameRegime
+{
+	Mission,
+	Free
+}

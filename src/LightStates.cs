@@ -1,0 +1,6 @@
+public enum LightStates
+{
+	OFF,
+	NEAR,
+	FAR
+}
