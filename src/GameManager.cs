@@ -231,7 +231,7 @@ public class GameManager : MonoBehaviour
 			return;
 		}
 
-		if ((PlayerData.Fuel / PlayerData.MaxFuel) < 0.02)
+		if ((PlayerData.Fuel / PlayerData.MaxFuel) < 0.02f)
 		{
 			bool hasEnoughGold = false;
 			
@@ -246,8 +246,8 @@ public class GameManager : MonoBehaviour
 				popupInfo.Show("YOU OUT OF FUEL\n CALL RESCUE");
 			}
 		}
-		else if ((PlayerData.Durability / PlayerData.MaxDurability) >= 0.08 &&
-			(PlayerData.Fuel / PlayerData.MaxFuel) >= 0.02 && !playerRCC.engineRunning)
+		else if ((PlayerData.Durability / PlayerData.MaxDurability) >= 0.08f &&
+			(PlayerData.Fuel / PlayerData.MaxFuel) >= 0.02f && !playerRCC.engineRunning)
 		{
 			playerRCC.KillOrStartEngine();
 		}
@@ -264,7 +264,7 @@ public class GameManager : MonoBehaviour
 			return;
 		}
 
-		if ((PlayerData.Durability / PlayerData.MaxDurability) < 0.08)
+		if ((PlayerData.Durability / PlayerData.MaxDurability) < 0.08f)
 		{
 			bool hasEnoughGold = false;
 			
@@ -279,8 +279,8 @@ public class GameManager : MonoBehaviour
 				popupInfo.Show("YOU BROKE\n CALL RESCUE");
 			}
 		}
-		else if ((PlayerData.Durability / PlayerData.MaxDurability) >= 0.08 && 
-			(PlayerData.Fuel / PlayerData.MaxFuel) >= 0.02 && !playerRCC.engineRunning)
+		else if ((PlayerData.Durability / PlayerData.MaxDurability) >= 0.08f && 
+			(PlayerData.Fuel / PlayerData.MaxFuel) >= 0.02f && !playerRCC.engineRunning)
 		{
 			playerRCC.KillOrStartEngine();
 		}
@@ -631,7 +631,9 @@ public class GameManager : MonoBehaviour
 	[ContextMenu("LoadHigest")]
 	public void LoadLast()
 	{
+		this.Play();
 		PlayerData.missionLevel = PlayerData.highestLevel;
+		PlayerData.instance.SaveData();
 		SceneManager.LoadScene("game");
 	}
 
@@ -682,11 +684,11 @@ public class GameManager : MonoBehaviour
 	public void RescueButton()
 	{
 		Transform closest = GetClosestResetPoint();
-		if (PlayerData.Fuel / PlayerData.MaxFuel < 0.06)
+		if (PlayerData.Fuel / PlayerData.MaxFuel < 0.06f)
 		{
 			closest = instance.resPoints[1];
 		}
-		else if (PlayerData.Durability / PlayerData.MaxDurability < 0.08)
+		else if (PlayerData.Durability / PlayerData.MaxDurability < 0.08f)
 		{
 			closest = instance.resPoints[0];
 		}
