@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class GameScene
 {
-	public const float Frame = 1f / 32f;
+	private const float Frame = 1f / 32f;
 	public static GameObject root;
 	public static Transform canvas;
 

@@ -83,7 +83,7 @@ public static class Program
 				GameObject.Find(words[1]).GetComponent<Button>().onClick.Invoke();
 				break;
 			default:
-				MethodInfo method = typeof(GameManager).GetMethod(words[0]);
+				MethodInfo method = typeof(GameManager).GetMethod(words[0]) ?? throw new ArgumentException("no command " + words[0]);
 				int next = 1;
 				object[] arguments = method.GetParameters().Select(parameter => parameter.ParameterType == typeof(UnityAction)
 					? (UnityAction)(() => Console.WriteLine("the station's action ran"))

@@ -71,7 +71,7 @@ public class GameTests
 		GameManager manager = Mission("2");
 		GameScene.Drive(10f);
 		Assert.Equal(manager.playerTransform.position + Vector3.up * 50f, manager.playerMark.transform.position);
-		Assert.False(manager.fogOfWar.pieces[2].activeSelf);
+		Assert.True(!manager.fogOfWar.pieces[2].activeSelf && manager.fogOfWar.pieces[4].activeSelf);
 		manager.Pause();
 		Vector3 stopped = manager.playerTransform.position;
 		GameScene.Drive(5f);
@@ -269,6 +269,7 @@ public class GameTests
 		PlayerData.tutorialCompleted = PlayerData.tutorialCompletedTimber = PlayerData.tutorialCompletedTow = PlayerData.steeringType = PlayerData.Gold = 0;
 		manager = Mission("3");
 		Assert.False(manager.tutorialHarvester.activeSelf);
+		Assert.Contains("gold=500", System.IO.File.ReadAllText("PlayerPrefs.txt"));
 		Assert.Equal((1, 1, 1, 3, 500), (PlayerData.tutorialCompleted, PlayerData.tutorialCompletedTimber, PlayerData.tutorialCompletedTow, PlayerData.steeringType, PlayerData.Gold));
 	}
 
