@@ -80,7 +80,11 @@ public static class Program
 				trigger.SendMessage("OnTriggerEnter", collider);
 				break;
 			case "click":
-				GameObject.Find(words[1]).GetComponent<Button>().onClick.Invoke();
+				Button button = GameObject.Find(words[1]).GetComponent<Button>();
+				if (button.interactable)
+				{
+					button.onClick.Invoke();
+				}
 				break;
 			default:
 				MethodInfo method = typeof(GameManager).GetMethod(words[0]) ?? throw new ArgumentException("no command " + words[0]);
