@@ -139,13 +139,7 @@ public class GameManager : MonoBehaviour
 		PlayerData.instance.LoadData();
 
 		moneyText.text = PlayerData.Gold.ToString();
-		PlayerData.GoldChanged += () =>
-		{
-			if (moneyText != null)
-			{
-				moneyText.text = PlayerData.Gold.ToString();
-			}
-		};
+		PlayerData.GoldChanged += GoldGUIChange;
 
 		SetStereringType(PlayerData.steeringType);
 		CheckTutorialComplition(playerCar.type);
@@ -213,10 +207,19 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	private void OnDisable()
 	{
+		PlayerData.GoldChanged -= GoldGUIChange;
 		PlayerData.FuelChanged -= FuelGUIChange;
 		PlayerData.FuelChanged -= this.CheckForEmptyPetrolTank;
 		PlayerData.DurabilityChanged -= DurabilityGUIChange;
 		PlayerData.DurabilityChanged -= this.CheckIfCarBroken;
+	}
+
+	private void GoldGUIChange()
+	{
+		if (moneyText != null)
+		{
+			moneyText.text = PlayerData.Gold.ToString();
+		}
 	}
 
 	/// <summary>

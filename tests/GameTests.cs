@@ -121,12 +121,14 @@ public class GameTests
 	[Fact]
 	public void MissionWonPaysUnlocksSavesAndShowsTheWinMenu()
 	{
+		Text stale = Mission("1").moneyText;
 		GameManager manager = Mission("1");
 		manager.taskController.CompleteMission();
 		Assert.True(GameObject.Find("win").GetComponent<AudioSource>().isPlaying);
 		Assert.Equal((0f, "100", "100"), (Time.timeScale, manager.moneyText.text, manager.winMenu.GetComponent<Text>().text));
 		Assert.Equal((2, 100), (PlayerPrefs.GetInt("highestLevel"), PlayerPrefs.GetInt("gold")));
 		Assert.False(manager.commonGUI.activeSelf || manager.taskController.gameGUI.activeSelf);
+		Assert.Equal("0", stale.text);
 	}
 
 	[Fact]
