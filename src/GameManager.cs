@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour
 		PlayerData.GoldChanged += GoldGUIChange;
 
 		SetStereringType(PlayerData.steeringType);
-		CheckTutorialComplition(playerCar.type);
+		CheckTutorialCompletion(playerCar.type);
 		StartCoroutine(MovePlayerMark());
 		StartCoroutine(StartGame());
 
@@ -326,11 +326,11 @@ public class GameManager : MonoBehaviour
 	/// Replaces every listener; when shown, an extra listener hides the button and saves after the
 	/// given action runs.
 	/// </summary>
-	public void SetFuelInteractionButton(bool setActive, string text, UnityEngine.Events.UnityAction action, bool interactible = true, bool setActiveSubtext = false)
+	public void SetFuelInteractionButton(bool setActive, string text, UnityEngine.Events.UnityAction action, bool interactable = true, bool setActiveSubtext = false)
 	{
 		interactionSubTextGO.SetActive(setActiveSubtext);
 		interactionButtonGO.SetActive(setActive);
-		interactionButton.interactable = interactible;
+		interactionButton.interactable = interactable;
 		interactionButtonText.text = text;
 		interactionButton.onClick.RemoveAllListeners();
 		interactionButton.onClick.AddListener(action);
@@ -344,11 +344,11 @@ public class GameManager : MonoBehaviour
 		}
 	}
 
-	public void SetRepairInteractionButton(bool setActive, string text, UnityEngine.Events.UnityAction action, bool interactible = true, bool setActiveSubtext = false)
+	public void SetRepairInteractionButton(bool setActive, string text, UnityEngine.Events.UnityAction action, bool interactable = true, bool setActiveSubtext = false)
 	{
 		interactionRepairSubTextGO.SetActive(setActiveSubtext);
 		interactionRepairButtonGO.SetActive(setActive);
-		interactionRepairButton.interactable = interactible;
+		interactionRepairButton.interactable = interactable;
 		interactionRepairButtonText.text = text;
 		interactionRepairButton.onClick.RemoveAllListeners();
 		interactionRepairButton.onClick.AddListener(action);
@@ -482,7 +482,7 @@ public class GameManager : MonoBehaviour
 		}	
 	}
 
-	private void CheckTutorialComplition(CarType car)
+	private void CheckTutorialCompletion(CarType car)
 	{
 		// Tutorials are exclusive: at most one is shown, chosen by car type and its own completion
 		// flag.
