@@ -60,13 +60,13 @@ public class GameManager : MonoBehaviour
 	public GameObject interactionButtonGO;
 	public GameObject interactionSubTextGO;
 	
-	private UnityEngine.UI.Button interactionButton;
-	private UnityEngine.UI.Text interactionButtonText;
+	private Button interactionButton;
+	private Text interactionButtonText;
 	
 	public GameObject interactionRepairButtonGO;
 	public GameObject interactionRepairSubTextGO;
-	private UnityEngine.UI.Button interactionRepairButton;
-	private UnityEngine.UI.Text interactionRepairButtonText;
+	private Button interactionRepairButton;
+	private Text interactionRepairButtonText;
 	
 #endregion GUI
 	
@@ -419,8 +419,7 @@ public class GameManager : MonoBehaviour
 				// In free ride all cars stay visible as scenery but only the player's keeps its
 				// controller and particles.
 				car.view.GetComponent<RCCCarControllerV2>().enabled = false;
-				ParticleSystem[] packs = car.view.GetComponentsInChildren<ParticleSystem>();
-				foreach (ParticleSystem particles in packs)
+				foreach (ParticleSystem particles in car.view.GetComponentsInChildren<ParticleSystem>())
 				{
 					particles.gameObject.SetActive(false);
 				}
@@ -430,11 +429,9 @@ public class GameManager : MonoBehaviour
 		
 		playerCar.view.SetActive(true);
 		playerCar.view.GetComponent<RCCCarControllerV2>().enabled = true;
-		ParticleSystem[] acticepacks = playerCar.view.GetComponentsInChildren<ParticleSystem>();
-		
-		foreach (ParticleSystem particles in acticepacks)
+		foreach (ParticleSystem particles in playerCar.view.GetComponentsInChildren<ParticleSystem>())
 		{
-			particles.transform.gameObject.SetActive(true);
+			particles.gameObject.SetActive(true);
 		}
 		
 		Transform dirtParticles = playerCar.transform.FindChild("DirtParticles");
@@ -461,8 +458,8 @@ public class GameManager : MonoBehaviour
 		// one.
 		if (this.taskController.currentTask.startPosition != null && PlayerData.GameRegime == GameRegime.Mission)
 		{
-			instance.playerTransform.transform.position = this.taskController.currentTask.startPosition.position;
-			instance.playerTransform.transform.rotation = this.taskController.currentTask.startPosition.rotation;
+			instance.playerTransform.position = this.taskController.currentTask.startPosition.position;
+			instance.playerTransform.rotation = this.taskController.currentTask.startPosition.rotation;
 		}
 	}
 	
@@ -721,8 +718,7 @@ public class GameManager : MonoBehaviour
 
 	public void ChangeLight()
 	{
-		LightStates ls = playerHeadLights.ChangeLight();
-		ShowSprite(ls);
+		ShowSprite(playerHeadLights.ChangeLight());
 	}
 
 	private void ShowSprite(LightStates ls)
